@@ -1,0 +1,31 @@
+using System.Collections.Generic;
+
+namespace Dominio.Estruturas
+{
+    /// <summary>
+    /// Flat display view of one category with its published products and page count. Itens stays
+    /// null and qPaginas 0 when nothing is listed.
+    /// </summary>
+    public class CategoriaItem
+    {
+        public int CategoriaID { get; set; }
+        public string Selo1 { get; set; }
+        public string Selo2 { get; set; }
+        public string Selo3 { get; set; }
+        public string Selo4 { get; set; }
+        public string Selo5 { get; set; }
+        public string Selo6 { get; set; }
+        public string Selo7 { get; set; }
+        public string Selo8 { get; set; }
+        public string Selo9 { get; set; }
+        public string Nome { get; set; }
+        public string Descricao { get; set; }
+        public string Cor { get; set; }
+        public string Title { get; set; }
+        public string Description { get; set; }
+        public string Keywords { get; set; }
+        public string SEUrl { get; set; }
+        public int qPaginas { get; set; }
+        public List<CategoriaProduto> Itens { get; set; }
+    }
+}

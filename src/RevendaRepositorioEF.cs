@@ -1,0 +1,68 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Dominio;
+using Dominio.contrato;
+
+namespace RepositorioEF
+{
+    public class RevendaRepositorioEF : IRepositorio<tb_Revenda> 
+    {
+        private readonly Contexto contexto;
+
+        public RevendaRepositorioEF()
+        {
+            contexto = new Contexto();
+        }
+
+        /// <summary>
+        /// On update Deletado is copied from the caller, so saving can restore or delete a record.
+        /// </summary>
+        public void Salvar(tb_Revenda entidade)
+        {
+            if (entidade.RevendaID > 0)
+            {
+                var user = contexto.Revenda.First(x => x.RevendaID == entidade.RevendaID);
+
+                user.Nome = entidade.Nome;
+                user.Email = entidade.Email;
+                user.Telefone = entidade.Telefone;
+                user.CNPJ = entidade.CNPJ;
+                user.Mensagem = entidade.Mensagem;
+                user.Deletado = entidade.Deletado;
+            }
+            else
+            {
+                // Only new rows get a creation time; updates keep the stored one.
+                entidade.DataCriacao = DateTime.Now;
+                contexto.Revenda.Add(entidade);
+            }
+
+            contexto.SaveChanges();
+        }
+
+        /// <summary>
+        /// Soft delete: the row stays and is hidden by ListarTodos and ListarPorId.
+        /// </summary>
+        public void Excluir(tb_Revenda entidade)
+        {
+            var user = contexto.Revenda.First(x => x.RevendaID == entidade.RevendaID);
+            user.Deletado = true;
+            contexto.SaveChanges();
+        }
+
+        public IEnumerable<tb_Revenda> ListarTodos()
+        {
+            return contexto.Revenda.Where(n => !n.Deletado);
+        }
+
+        public tb_Revenda ListarPorId(string id)
+        {
+            int idInt = 0;
+            int.TryParse(id, out idInt);
+            tb_Revenda temp = contexto.Revenda.FirstOrDefault(x => x.RevendaID == idInt && !x.Deletado);
+
+            return temp;
+        }
+    }
+}

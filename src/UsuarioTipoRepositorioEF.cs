@@ -1,0 +1,40 @@
+using System.Collections.Generic;
+using System.Linq;
+using Dominio;
+using Dominio.contrato;
+
+namespace RepositorioEF
+{
+    /// <summary>
+    /// Holds no context; each read opens its own. Salvar and Excluir do nothing.
+    /// </summary>
+    public class UsuarioTipoRepositorioEF : IRepositorio<tb_UsuarioTipo>
+    {
+        public UsuarioTipoRepositorioEF()
+        {   }
+
+        public void Salvar(tb_UsuarioTipo entidade)
+        {   }
+
+        public void Excluir(tb_UsuarioTipo entidade)
+        {   }
+
+        public IEnumerable<tb_UsuarioTipo> ListarTodos()
+        {
+            var back = new Contexto();
+            // ToList runs the query right away, so the result does not depend on the context
+            // staying alive.
+            return back.UsuariosTipo.ToList();
+        }
+
+        public tb_UsuarioTipo ListarPorId(string id)
+        {
+            int idInt = 0;
+            int.TryParse(id, out idInt);
+            var back = new Contexto();
+            tb_UsuarioTipo temp = back.UsuariosTipo.FirstOrDefault(x => x.UsuarioTipoID == idInt);
+
+            return temp;
+        }
+    }
+}
