@@ -1,0 +1,30 @@
+using System;
+
+namespace Dominio
+{
+    public class tb_Categoria
+    {
+        [System.ComponentModel.DataAnnotations.Key]
+        public int CategoriaID { get; set; }
+        public string Nome { get; set; }
+        public string Descricao { get; set; }
+        public string Cor { get; set; }
+        public string Selo1 { get; set; }
+        public string Selo2 { get; set; }
+        public string Selo3 { get; set; }
+        public string Selo4 { get; set; }
+        public string Selo5 { get; set; }
+        public string Selo6 { get; set; }
+        public string Selo7 { get; set; }
+        public string Selo8 { get; set; }
+        public string Selo9 { get; set; }
+        public bool Publicado { get; set; }
+        public string Title { get; set; }
+        public string Description { get; set; }
+        public string Keywords { get; set; }
+        public string SEUrl { get; set; }
+        public int Ordem { get; set; }
+        public bool Deletado { get; set; }
+        public DateTime DataCriacao { get; set; }
+    }
+}

@@ -1,0 +1,19 @@
+using System;
+
+namespace Dominio
+{
+    public class tb_Rastreamento
+    {
+        [System.ComponentModel.DataAnnotations.Key]
+        public int RastreamentoID { get; set; }
+        public string Email { get; set; }
+        public string Acao { get; set; }
+        public Guid Guid { get; set; }
+        public int TipoID { get; set; }
+        public int AcaoID { get; set; }
+        public int Score { get; set; }
+        public bool Pulou { get; set; }
+        public int PopupContatoID { get; set; }
+        public DateTime DataCriacao { get; set; }
+    }
+}

@@ -1,0 +1,17 @@
+using System;
+
+namespace Dominio
+{
+    public class tb_Sac
+    {
+        [System.ComponentModel.DataAnnotations.Key]
+        public int SacID { get; set; }
+        public string Nome { get; set; }
+        public string Email { get; set; }
+        public string Telefone { get; set; }
+        public string Assunto { get; set; }
+        public string Mensagem { get; set; }
+        public bool Deletado { get; set; }
+        public DateTime DataCriacao { get; set; }
+    }
+}

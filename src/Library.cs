@@ -1,0 +1,34 @@
+using System;
+using System.Drawing;
+using System.Drawing.Drawing2D;
+
+namespace RepositorioEF
+{
+    public class Library
+    {
+        /// <summary>
+        /// Returns a new image with the source's proportions: fitted inside width x height, or,
+        /// with aplicalargura, taking the whole width with the height that follows from it.
+        /// </summary>
+        public Image Scale(Image imagem, int width, int height, bool aplicalargura)
+        {
+            double fator = (double)width / imagem.Width;
+
+            if (!aplicalargura)
+                fator = Math.Min(fator, (double)height / imagem.Height);
+
+            int novaLargura = Math.Max(1, (int)Math.Round(imagem.Width * fator));
+            int novaAltura = Math.Max(1, (int)Math.Round(imagem.Height * fator));
+
+            var resultado = new Bitmap(novaLargura, novaAltura);
+
+            using (var grafico = Graphics.FromImage(resultado))
+            {
+                grafico.InterpolationMode = InterpolationMode.HighQualityBicubic;
+                grafico.DrawImage(imagem, 0, 0, novaLargura, novaAltura);
+            }
+
+            return resultado;
+        }
+    }
+}
