@@ -184,7 +184,7 @@ namespace RepositorioEF
                         lstCategoria.Add(cp);
                     }
                     retCat.Itens = lstCategoria;
-                    retCat.qPaginas = nPaginalidade;
+                    retCat.qPaginas = lstCategoria.Last().nPagina;
                 }
 
             }

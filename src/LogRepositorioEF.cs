@@ -43,7 +43,10 @@ namespace RepositorioEF
 
         public Dominio.tb_Log ListarPorId(string id)
         {
-            return null;
+            int idInt;
+            int.TryParse(id, out idInt);
+
+            return new Contexto().Log.FirstOrDefault(x => x.LogID == idInt);
         }
 
         public void GerarLog(string descricao, object entity = null, int usuarioId = 0, string complemento = null)

@@ -143,8 +143,8 @@ namespace RepositorioEF
         }
 
         /// <summary>
-        /// Returns the Diretorio of the download behind one of the product's images, or an empty
-        /// string when productid is 0 or less or the product has no images.
+        /// Returns the Diretorio of the download behind the product's first image (lowest Ordem),
+        /// or an empty string when productid is 0 or less or the product has no images.
         /// </summary>
         public string GetFirstImage(int productid = 0)
         {
@@ -152,8 +152,7 @@ namespace RepositorioEF
             {
                 using (Contexto contexto = new Contexto())
                 {
-                    // This query has no ordering, so the image picked is not tied to Ordem.
-                    IQueryable<tb_ProdutoImagem> imagens = contexto.ProdutoImagem.Where(x => x.ProdutoID == productid);
+                    IQueryable<tb_ProdutoImagem> imagens = contexto.ProdutoImagem.Where(x => x.ProdutoID == productid).OrderBy(x => x.Ordem);
 
                     if (imagens.Count() > 0)
                         return contexto.Downloads.Where(x => x.DownloadID == imagens.FirstOrDefault().DownloadID).FirstOrDefault().Diretorio;
