@@ -1,6 +1,5 @@
 using System;
 using System.Drawing;
-using System.Drawing.Drawing2D;
 
 namespace RepositorioEF
 {
@@ -20,15 +19,7 @@ namespace RepositorioEF
             int novaLargura = Math.Max(1, (int)Math.Round(imagem.Width * fator));
             int novaAltura = Math.Max(1, (int)Math.Round(imagem.Height * fator));
 
-            var resultado = new Bitmap(novaLargura, novaAltura);
-
-            using (var grafico = Graphics.FromImage(resultado))
-            {
-                grafico.InterpolationMode = InterpolationMode.HighQualityBicubic;
-                grafico.DrawImage(imagem, 0, 0, novaLargura, novaAltura);
-            }
-
-            return resultado;
+            return new Bitmap(imagem, novaLargura, novaAltura);
         }
     }
 }
