@@ -83,10 +83,3 @@ const unsigned char *sqlite3_column_text_interop(sqlite3_stmt *stmt, int index, 
     *len = sqlite3_column_bytes(stmt, index);
     return text;
 }
-
-const unsigned char *sqlite3_value_text_interop(sqlite3_value *value, int *len)
-{
-    const unsigned char *text = sqlite3_value_text(value);
-    *len = sqlite3_value_bytes(value);
-    return text;
-}
