@@ -119,8 +119,8 @@ namespace RepositorioEF
             // deleted.
             idInt = Int32.TryParse(id, out nInt) ? nInt : 0;
 
-            var cont = new Contexto();
-            return cont.Categoria.FirstOrDefault(x => x.CategoriaID == idInt && !x.Deletado);
+            using (var cont = new Contexto())
+                return cont.Categoria.FirstOrDefault(x => x.CategoriaID == idInt && !x.Deletado);
         }
 
         public CategoriaItem ListaCategoria(String categoriaID)
@@ -134,10 +134,13 @@ namespace RepositorioEF
 
             var lstCategoria = new List<CategoriaProduto>();
 
-            // An empty id returns an empty item with Itens null and qPaginas 0.
+            // An empty id, or one of no saved category, returns an empty item with Itens null and
+            // qPaginas 0.
             if (!string.IsNullOrEmpty(categoriaID))
             {
                 var _cat = this.ListarPorId(categoriaID);
+                if (_cat == null)
+                    return retCat;
 
                 retCat.CategoriaID = _cat.CategoriaID;
                 retCat.Selo1 = _cat.Selo1;

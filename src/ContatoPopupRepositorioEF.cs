@@ -75,7 +75,8 @@ namespace RepositorioEF
             int idInt;
             int.TryParse(id, out idInt);
 
-            return new Contexto().ContatoPopup.FirstOrDefault(x => x.ContatoPopupID == idInt && !x.Deletado);
+            using (var cont = new Contexto())
+                return cont.ContatoPopup.FirstOrDefault(x => x.ContatoPopupID == idInt && !x.Deletado);
         }
     }
 }

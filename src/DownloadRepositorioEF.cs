@@ -11,6 +11,8 @@ namespace RepositorioEF
     public class DownloadRepositorioEF : Dominio.contrato.IRepositorio<Dominio.tb_Download>
     {
         private readonly Contexto contexto;
+        // Extensions the web server runs as code; an upload that ends in one of them is not saved.
+        private static readonly string[] extensoesExecutaveis = { ".aspx", ".ashx", ".asmx", ".axd", ".svc", ".xamlx", ".soap", ".rem", ".cshtml", ".vbhtml", ".asp", ".asa", ".cer", ".cdx", ".shtml", ".shtm", ".stm", ".config" };
 
         public DownloadRepositorioEF()
         {
@@ -77,7 +79,8 @@ namespace RepositorioEF
             int idInt;
             int.TryParse(id, out idInt);
 
-            return new Contexto().Downloads.FirstOrDefault(x => x.DownloadID == idInt);
+            using (var cont = new Contexto())
+                return cont.Downloads.FirstOrDefault(x => x.DownloadID == idInt);
         }
 
         public string UrlPorId(string id)
@@ -85,14 +88,13 @@ namespace RepositorioEF
             int idInt;
             int.TryParse(id, out idInt);
 
-            var download = new Contexto().Downloads.FirstOrDefault(x => x.DownloadID == idInt);
-
-            return download.Diretorio;
+            using (var cont = new Contexto())
+                return cont.Downloads.FirstOrDefault(x => x.DownloadID == idInt)?.Diretorio;
         }
 
         public string GetImageId(string id, int width = 0, int height = 0, bool aplicalargura = false, bool retornaWebp = false)
         {
-            var url = ListarPorId(id).Diretorio;
+            var url = ListarPorId(id)?.Diretorio;
 
             if (width > 0 && height > 0)
                 url = GetImageSize(url, width, height, aplicalargura);
@@ -132,6 +134,7 @@ namespace RepositorioEF
                     if (!Directory.Exists(pDir))
                         Directory.CreateDirectory(pDir);
 
+                    var urlOriginal = url;
                     url = Path.Combine(nDir, nName);
 
                     var pathimg2 = HttpContext.Current.Server.MapPath(url);
@@ -156,6 +159,7 @@ namespace RepositorioEF
                                 {                       
                                     webp.Save(bmp, pathimg2);
                                 }
+                                bmp.Dispose();
                             }
 
                             var extImgPng = pathimg.ToLower().Replace(".webp", ".png");
@@ -174,7 +178,12 @@ namespace RepositorioEF
                                 {                       
                                     webp.Save(bmp2, pathimg2);
                                 }
+                                bmp2.Dispose();
                             }
+
+                            // Neither a jpg nor a png source: no resized copy, so the original stays.
+                            if (!File.Exists(pathimg2))
+                                url = urlOriginal;
                         }
                         else
                         {
@@ -229,6 +238,7 @@ namespace RepositorioEF
                                 {                       
                                     webp.Save(bmp, pathimg2);
                                 }
+                                bmp.Dispose();
                                 
                                 if(File.Exists(pathimg2))
                                     return url2;
@@ -265,6 +275,8 @@ namespace RepositorioEF
 
                     var dirFile = "~" + saveToPath;
                     var nameFile = Path.GetFileName(file.FileName);
+                    if (extensoesExecutaveis.Contains(Path.GetExtension(nameFile.TrimEnd('.', ' ')).ToLower()))
+                        return retorno;
                     var nameFileSave = (aplicaGuid ? Guid.NewGuid() + "_" : "") + nameFile;
                     var pathFile = Path.Combine(HttpContext.Current.Server.MapPath(dirFile), nameFileSave);
 
@@ -285,6 +297,7 @@ namespace RepositorioEF
                             {                       
                                 webp.Save(bmp, filewebp);
                             }
+                            bmp.Dispose();
 
                             var download = new Dominio.tb_Download();
                             download.Diretorio = saveToPath + "/" + onlyNameFile + ".webp";
@@ -302,6 +315,7 @@ namespace RepositorioEF
                             {                       
                                 webp.Save(bmp, filewebp);
                             }
+                            bmp.Dispose();
 
                             var download = new Dominio.tb_Download();
                             download.Diretorio = saveToPath + "/" + onlyNameFile + ".webp";
@@ -347,6 +361,8 @@ namespace RepositorioEF
 
                     var dirFile = "~" + saveToPath;
                     var nameFile = Path.GetFileName(file.FileName);
+                    if (extensoesExecutaveis.Contains(Path.GetExtension(nameFile.TrimEnd('.', ' ')).ToLower()))
+                        return retorno;
                     var nameFileSave = (aplicaGuid ? Guid.NewGuid() + "_" : "") + nameFile;
                     var pathFile = Path.Combine(HttpContext.Current.Server.MapPath(dirFile), nameFileSave);
 

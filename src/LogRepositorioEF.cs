@@ -29,6 +29,7 @@ namespace RepositorioEF
             }
 
             contexto.SaveChanges();
+            contexto.Dispose();
         }
 
         public void Excluir(Dominio.tb_Log entidade)

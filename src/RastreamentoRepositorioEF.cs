@@ -64,6 +64,7 @@ namespace RepositorioEF
             int.TryParse(id, out idInt);
             var back = new RepositorioEF.Contexto();
             tb_Rastreamento temp = back.Rastreamento.FirstOrDefault(x => x.RastreamentoID == idInt);
+            back.Dispose();
 
             return temp;
         }

@@ -67,8 +67,8 @@ namespace RepositorioEF
         {
             // A separate context with ToList returns detached, already loaded users, excluding
             // deleted ones.
-            var back = new Contexto();
-            return back.Usuarios.Where(n => !n.Deletado).ToList(); 
+            using (var back = new Contexto())
+                return back.Usuarios.Where(n => !n.Deletado).ToList(); 
         }
 
         public tb_Usuario ListarPorId(string id)
@@ -77,6 +77,7 @@ namespace RepositorioEF
             int.TryParse(id, out idInt);
             var back = new Contexto();
             tb_Usuario temp = back.Usuarios.FirstOrDefault(x => x.UsuarioID == idInt && !x.Deletado);
+            back.Dispose();
 
             return temp;
         }

@@ -21,10 +21,10 @@ namespace RepositorioEF
 
         public IEnumerable<tb_UsuarioTipo> ListarTodos()
         {
-            var back = new Contexto();
             // ToList runs the query right away, so the result does not depend on the context
             // staying alive.
-            return back.UsuariosTipo.ToList();
+            using (var back = new Contexto())
+                return back.UsuariosTipo.ToList();
         }
 
         public tb_UsuarioTipo ListarPorId(string id)
@@ -33,6 +33,7 @@ namespace RepositorioEF
             int.TryParse(id, out idInt);
             var back = new Contexto();
             tb_UsuarioTipo temp = back.UsuariosTipo.FirstOrDefault(x => x.UsuarioTipoID == idInt);
+            back.Dispose();
 
             return temp;
         }

@@ -66,6 +66,7 @@ namespace RepositorioEF.Tests
             var vazia = new CategoriaRepositorioEF().ListaCategoria("");
             Assert.Null(vazia.Itens);
             Assert.Equal(0, vazia.qPaginas);
+            Assert.Null(new CategoriaRepositorioEF().ListaCategoria("99").Itens);
         }
     }
 }

@@ -123,6 +123,11 @@ namespace RepositorioEF.Tests
             var arquivo = repositorio.ListarPorId(repositorio.SaveFilePath("x", new ArquivoLocal(Caminho("/origem/Manual.PDF"), "application/pdf")).ToString());
             Assert.Equal(new[] { "pdf", "application/pdf", "Manual.PDF" }, new[] { arquivo.Extension, arquivo.ContentType, arquivo.Filename });
             Assert.Equal("%PDF", File.ReadAllText(Caminho(arquivo.Diretorio)));
+
+            File.WriteAllText(Caminho("/origem/pagina.aspx"), "<%@ Page %>");
+            var pagina = new ArquivoLocal(Caminho("/origem/pagina.aspx"), "text/plain");
+            Assert.Equal(0, repositorio.SaveImagePath("x", pagina, false) + repositorio.SaveFilePath("x", pagina, false));
+            Assert.False(File.Exists(Caminho("/x/pagina.aspx")));
         }
 
         [Fact]
