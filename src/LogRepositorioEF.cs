@@ -47,7 +47,8 @@ namespace RepositorioEF
             int idInt;
             int.TryParse(id, out idInt);
 
-            return new Contexto().Log.FirstOrDefault(x => x.LogID == idInt);
+            using (var cont = new Contexto())
+                return cont.Log.FirstOrDefault(x => x.LogID == idInt);
         }
 
         public void GerarLog(string descricao, object entity = null, int usuarioId = 0, string complemento = null)
