@@ -14,6 +14,12 @@ namespace RepositorioEF
         // Extensions the web server runs as code; an upload that ends in one of them is not saved.
         private static readonly string[] extensoesExecutaveis = { ".aspx", ".ashx", ".asmx", ".axd", ".svc", ".xamlx", ".soap", ".rem", ".cshtml", ".vbhtml", ".asp", ".asa", ".cer", ".cdx", ".shtml", ".shtm", ".stm", ".config" };
 
+        // Trailing dots and spaces are dropped as Windows does when it saves the file.
+        private static bool ExtensaoExecutavel(string nomeArquivo)
+        {
+            return extensoesExecutaveis.Contains(Path.GetExtension(nomeArquivo.TrimEnd('.', ' ')).ToLower());
+        }
+
         public DownloadRepositorioEF()
         {
             contexto = new Contexto();
@@ -275,7 +281,7 @@ namespace RepositorioEF
 
                     var dirFile = "~" + saveToPath;
                     var nameFile = Path.GetFileName(file.FileName);
-                    if (extensoesExecutaveis.Contains(Path.GetExtension(nameFile.TrimEnd('.', ' ')).ToLower()))
+                    if (ExtensaoExecutavel(nameFile))
                         return retorno;
                     var nameFileSave = (aplicaGuid ? Guid.NewGuid() + "_" : "") + nameFile;
                     var pathFile = Path.Combine(HttpContext.Current.Server.MapPath(dirFile), nameFileSave);
@@ -361,7 +367,7 @@ namespace RepositorioEF
 
                     var dirFile = "~" + saveToPath;
                     var nameFile = Path.GetFileName(file.FileName);
-                    if (extensoesExecutaveis.Contains(Path.GetExtension(nameFile.TrimEnd('.', ' ')).ToLower()))
+                    if (ExtensaoExecutavel(nameFile))
                         return retorno;
                     var nameFileSave = (aplicaGuid ? Guid.NewGuid() + "_" : "") + nameFile;
                     var pathFile = Path.Combine(HttpContext.Current.Server.MapPath(dirFile), nameFileSave);
