@@ -112,12 +112,10 @@ namespace RepositorioEF
         }
         public tb_Categoria ListarPorId(string id)
         {
-            Int32? idInt = null;
-            Int32 nInt = 0;
-
             // Unparseable text becomes 0. Null comes back when nothing matches or the row is
             // deleted.
-            idInt = Int32.TryParse(id, out nInt) ? nInt : 0;
+            int idInt;
+            int.TryParse(id, out idInt);
 
             using (var cont = new Contexto())
                 return cont.Categoria.FirstOrDefault(x => x.CategoriaID == idInt && !x.Deletado);

@@ -60,9 +60,7 @@ namespace RepositorioEF
         {
             int idInt = 0;
             int.TryParse(id, out idInt);
-            tb_EmailEnvio temp = contexto.EmailEnvio.FirstOrDefault(x => x.EmailEnvioID == idInt && !x.Deletado);
-
-            return temp;
+            return contexto.EmailEnvio.FirstOrDefault(x => x.EmailEnvioID == idInt && !x.Deletado);
         }
 
         /// <summary>

@@ -54,9 +54,7 @@ namespace RepositorioEF
         {
             int idInt = 0;
             int.TryParse(id, out idInt);
-            tb_EmailRecebimento temp = contexto.EmailRecebimento.FirstOrDefault(x => x.EmailRecebimentoID == idInt && !x.Deletado);
-
-            return temp;
+            return contexto.EmailRecebimento.FirstOrDefault(x => x.EmailRecebimentoID == idInt && !x.Deletado);
         }
 
         /// <summary>

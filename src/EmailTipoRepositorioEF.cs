@@ -35,9 +35,7 @@ namespace RepositorioEF
         {
             int idInt = 0;
             int.TryParse(id, out idInt);
-            tb_EmailTipo temp = contexto.EmailTipo.FirstOrDefault(x => x.EmailTipoID == idInt);
-
-            return temp;
+            return contexto.EmailTipo.FirstOrDefault(x => x.EmailTipoID == idInt);
         }
     }
 }

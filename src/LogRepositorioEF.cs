@@ -59,12 +59,11 @@ namespace RepositorioEF
 
             if (descricao.ToLower() == "inseriu" || descricao.ToLower() == "atualizou" || descricao.ToLower() == "deletou")
             {
-                var objeto = entity;
                 var propriedades = entity.GetType().GetProperties();
                 var valores = "<br>";
                 foreach (var propriedade in propriedades)
                 {
-                    var value = propriedade.GetValue(objeto, null);
+                    var value = propriedade.GetValue(entity, null);
                     if (value is string && false == string.IsNullOrEmpty((string)value))
                     {
                         if ((value as string).Length < 250)

@@ -132,8 +132,7 @@ namespace RepositorioEF
         public IEnumerable<tb_ProdutoImagem> ListarPorProdutoID(string id)
         {
             int idInt; int.TryParse(id, out idInt);
-            var d = new Contexto().ProdutoImagem.Where(x => x.ProdutoID == idInt).OrderBy(x => x.Ordem);
-            return d;
+            return new Contexto().ProdutoImagem.Where(x => x.ProdutoID == idInt).OrderBy(x => x.Ordem);
         }
 
         public tb_ProdutoImagem ListarPorId(string id)

@@ -58,8 +58,7 @@ namespace RepositorioEF
             int idInt; int.TryParse(id, out idInt);
             // A link is matched from either side, so a product finds links where it is ProdutoID
             // or RelacaoProdutoID.
-            var d = new Contexto().ProdutoRelacionado.Where(x => x.ProdutoID == idInt || x.RelacaoProdutoID == idInt);
-            return d;
+            return new Contexto().ProdutoRelacionado.Where(x => x.ProdutoID == idInt || x.RelacaoProdutoID == idInt);
         }
 
         public tb_ProdutoRelacionado ListarPorId(string id)

@@ -15,14 +15,12 @@ namespace RepositorioEF
 
         public void Salvar(Dominio.tb_Produto entidade)
         {
-            var ordem = 0;
             var ordemAnterior = 0;
 
             if (entidade.ProdutoID > 0)
             {
                 var produto = contexto.Produto.First(x => x.ProdutoID == entidade.ProdutoID);
 
-                ordem = produto.ProdutoID;
                 ordemAnterior = Convert.ToInt32(produto.Ordem);
 
                 produto.CategoriaID = entidade.CategoriaID;

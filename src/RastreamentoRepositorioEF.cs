@@ -52,8 +52,7 @@ namespace RepositorioEF
         {
             // Uses its own context, so rows listed here are not tracked by the context Salvar
             // writes through.
-            var back = new RepositorioEF.Contexto();
-            return back.Rastreamento; 
+            return new Contexto().Rastreamento;
         }
 
         public tb_Rastreamento ListarPorId(string id)
@@ -62,11 +61,8 @@ namespace RepositorioEF
             // A non-numeric id leaves idInt at 0, which matches no saved row, so the result is
             // null.
             int.TryParse(id, out idInt);
-            var back = new RepositorioEF.Contexto();
-            tb_Rastreamento temp = back.Rastreamento.FirstOrDefault(x => x.RastreamentoID == idInt);
-            back.Dispose();
-
-            return temp;
+            using (var cont = new Contexto())
+                return cont.Rastreamento.FirstOrDefault(x => x.RastreamentoID == idInt);
         }
     }
 }

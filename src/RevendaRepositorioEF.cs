@@ -60,9 +60,7 @@ namespace RepositorioEF
         {
             int idInt = 0;
             int.TryParse(id, out idInt);
-            tb_Revenda temp = contexto.Revenda.FirstOrDefault(x => x.RevendaID == idInt && !x.Deletado);
-
-            return temp;
+            return contexto.Revenda.FirstOrDefault(x => x.RevendaID == idInt && !x.Deletado);
         }
     }
 }

@@ -60,9 +60,7 @@ namespace RepositorioEF
         {
             int idInt = 0;
             int.TryParse(id, out idInt);
-            tb_Sac temp = contexto.Sac.FirstOrDefault(x => x.SacID == idInt && !x.Deletado);
-
-            return temp;
+            return contexto.Sac.FirstOrDefault(x => x.SacID == idInt && !x.Deletado);
         }
     }
 }

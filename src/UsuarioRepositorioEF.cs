@@ -41,13 +41,6 @@ namespace RepositorioEF
             }
             else
             {
-                // These assignments write each value back to itself, so the new row keeps whatever
-                // salt and hash it arrived with.
-                if (!string.IsNullOrEmpty(entidade.SaltKey))
-                {
-                    entidade.SaltKey = entidade.SaltKey;
-                    entidade.PasswordHash = entidade.PasswordHash;
-                }
                 entidade.DataCriacao = DateTime.Now;
                 contexto.Usuarios.Add(entidade);
             }
@@ -67,19 +60,16 @@ namespace RepositorioEF
         {
             // A separate context with ToList returns detached, already loaded users, excluding
             // deleted ones.
-            using (var back = new Contexto())
-                return back.Usuarios.Where(n => !n.Deletado).ToList(); 
+            using (var cont = new Contexto())
+                return cont.Usuarios.Where(n => !n.Deletado).ToList(); 
         }
 
         public tb_Usuario ListarPorId(string id)
         {
             int idInt = 0;
             int.TryParse(id, out idInt);
-            var back = new Contexto();
-            tb_Usuario temp = back.Usuarios.FirstOrDefault(x => x.UsuarioID == idInt && !x.Deletado);
-            back.Dispose();
-
-            return temp;
+            using (var cont = new Contexto())
+                return cont.Usuarios.FirstOrDefault(x => x.UsuarioID == idInt && !x.Deletado);
         }
     }
 }

@@ -23,19 +23,16 @@ namespace RepositorioEF
         {
             // ToList runs the query right away, so the result does not depend on the context
             // staying alive.
-            using (var back = new Contexto())
-                return back.UsuariosTipo.ToList();
+            using (var cont = new Contexto())
+                return cont.UsuariosTipo.ToList();
         }
 
         public tb_UsuarioTipo ListarPorId(string id)
         {
             int idInt = 0;
             int.TryParse(id, out idInt);
-            var back = new Contexto();
-            tb_UsuarioTipo temp = back.UsuariosTipo.FirstOrDefault(x => x.UsuarioTipoID == idInt);
-            back.Dispose();
-
-            return temp;
+            using (var cont = new Contexto())
+                return cont.UsuariosTipo.FirstOrDefault(x => x.UsuarioTipoID == idInt);
         }
     }
 }
