@@ -61,21 +61,21 @@ namespace RepositorioEF
         /// Returns the recipients for a message type and, through smtp, the sending server. With no
         /// active recipients both are null.
         /// </summary>
-        public IEnumerable<Dominio.tb_EmailRecebimento> EmailsRecebimentoSend(int emailTipoID, out ConfigEmailType smtp)
+        public IEnumerable<tb_EmailRecebimento> EmailsRecebimentoSend(int emailTipoID, out ConfigEmailType smtp)
         {
-            IEnumerable<tb_EmailRecebimento> emails = new RepositorioEF.EmailRecebimentoRepositorioEF().ListarTodos();
+            IEnumerable<tb_EmailRecebimento> emails = new EmailRecebimentoRepositorioEF().ListarTodos();
             if (emails.Count() > 0)
             {
                 // Sending server fallback: the one tied to the requested type, else the lowest
                 // EmailEnvioID among all types, else 1.
                 int idSmtp = 1;
-                if (new RepositorioEF.EmailTipoRepositorioEF().ListarTodos().Count(x=>x.EmailTipoID == emailTipoID) > 0)
-                    idSmtp = new RepositorioEF.EmailTipoRepositorioEF().ListarTodos().Where(x=>x.EmailTipoID == emailTipoID).FirstOrDefault().EmailEnvioID;
-                else if (new RepositorioEF.EmailTipoRepositorioEF().ListarTodos().Count() > 0)
-                    idSmtp = ((new RepositorioEF.EmailTipoRepositorioEF().ListarTodos().OrderBy(x => x.EmailEnvioID)).FirstOrDefault()).EmailEnvioID;
+                if (new EmailTipoRepositorioEF().ListarTodos().Count(x=>x.EmailTipoID == emailTipoID) > 0)
+                    idSmtp = new EmailTipoRepositorioEF().ListarTodos().Where(x=>x.EmailTipoID == emailTipoID).FirstOrDefault().EmailEnvioID;
+                else if (new EmailTipoRepositorioEF().ListarTodos().Count() > 0)
+                    idSmtp = new EmailTipoRepositorioEF().ListarTodos().OrderBy(x => x.EmailEnvioID).FirstOrDefault().EmailEnvioID;
 
                 // smtp can still be null when the chosen server ID is deleted or absent.
-                smtp = new RepositorioEF.EmailEnvioRepositorioEF().RetornaDadosSmtpId(idSmtp);
+                smtp = new EmailEnvioRepositorioEF().RetornaDadosSmtpId(idSmtp);
 
                 // Recipients fall back to type 1 when none exist for the requested type; the
                 // result may still be empty.
