@@ -76,8 +76,8 @@ namespace RepositorioEF
 
         public void Excluir(tb_ContatoPopupBlog entidade)
         {
-            var perfil = contexto.ContatoPopupBlog.First(x => x.ContatoPopupBlogID == entidade.ContatoPopupBlogID);
-            perfil.Deletado = true;
+            var contato = contexto.ContatoPopupBlog.First(x => x.ContatoPopupBlogID == entidade.ContatoPopupBlogID);
+            contato.Deletado = true;
             contexto.SaveChanges();
         }
 

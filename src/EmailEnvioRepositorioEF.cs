@@ -23,16 +23,16 @@ namespace RepositorioEF
         {
             if (entidade.EmailEnvioID > 0)
             {
-                var user = contexto.EmailEnvio.First(x => x.EmailEnvioID == entidade.EmailEnvioID);
+                var envio = contexto.EmailEnvio.First(x => x.EmailEnvioID == entidade.EmailEnvioID);
 
-                user.EmailTemplateID = entidade.EmailTemplateID;
-                user.Email = entidade.Email;
-                user.Senha = entidade.Senha;
-                user.Smtp = entidade.Smtp;
-                user.Porta = entidade.Porta;
-                user.NomeParaEnvio = entidade.NomeParaEnvio;
-                user.TemSSL = entidade.TemSSL;
-                user.Implicito = entidade.Implicito;
+                envio.EmailTemplateID = entidade.EmailTemplateID;
+                envio.Email = entidade.Email;
+                envio.Senha = entidade.Senha;
+                envio.Smtp = entidade.Smtp;
+                envio.Porta = entidade.Porta;
+                envio.NomeParaEnvio = entidade.NomeParaEnvio;
+                envio.TemSSL = entidade.TemSSL;
+                envio.Implicito = entidade.Implicito;
             }
             else
             {
@@ -45,8 +45,8 @@ namespace RepositorioEF
 
         public void Excluir(tb_EmailEnvio entidade)
         {
-            var user = contexto.EmailEnvio.First(x => x.EmailEnvioID == entidade.EmailEnvioID);
-            user.Deletado = true;
+            var envio = contexto.EmailEnvio.First(x => x.EmailEnvioID == entidade.EmailEnvioID);
+            envio.Deletado = true;
             contexto.SaveChanges();
         }
 

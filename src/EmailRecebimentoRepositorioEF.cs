@@ -23,10 +23,10 @@ namespace RepositorioEF
             if (entidade.EmailRecebimentoID > 0)
             {
                 // First throws when the ID is missing or unknown instead of creating a row.
-                var user = contexto.EmailRecebimento.First(x => x.EmailRecebimentoID == entidade.EmailRecebimentoID);
+                var recebimento = contexto.EmailRecebimento.First(x => x.EmailRecebimentoID == entidade.EmailRecebimentoID);
 
-                user.EmailTipoID = entidade.EmailTipoID;
-                user.Email = entidade.Email;
+                recebimento.EmailTipoID = entidade.EmailTipoID;
+                recebimento.Email = entidade.Email;
             }
             else
             {
@@ -39,8 +39,8 @@ namespace RepositorioEF
 
         public void Excluir(tb_EmailRecebimento entidade)
         {
-            var user = contexto.EmailRecebimento.First(x => x.EmailRecebimentoID == entidade.EmailRecebimentoID);
-            user.Deletado = true;
+            var recebimento = contexto.EmailRecebimento.First(x => x.EmailRecebimentoID == entidade.EmailRecebimentoID);
+            recebimento.Deletado = true;
             contexto.SaveChanges();
         }
 

@@ -46,9 +46,9 @@ namespace RepositorioEF
 
         public void Excluir(tb_EmailTemplate entidade)
         {
-            var has = contexto.EmailTemplate.First(x => x.EmailTemplateID == entidade.EmailTemplateID);
+            var template = contexto.EmailTemplate.First(x => x.EmailTemplateID == entidade.EmailTemplateID);
             
-            has.Deletado = true;
+            template.Deletado = true;
             contexto.SaveChanges();
         }
 

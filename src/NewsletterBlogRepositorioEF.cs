@@ -45,8 +45,8 @@ namespace RepositorioEF
 
         public void Excluir(tb_NewsletterBlog entidade)
         {
-            var perfil = contexto.NewsletterBlog.First(x => x.NewsletterBlogID == entidade.NewsletterBlogID);
-            perfil.Deletado = true;
+            var assinante = contexto.NewsletterBlog.First(x => x.NewsletterBlogID == entidade.NewsletterBlogID);
+            assinante.Deletado = true;
             contexto.SaveChanges();
         }
 

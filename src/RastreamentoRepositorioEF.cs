@@ -23,16 +23,16 @@ namespace RepositorioEF
             {
                 // FirstOrDefault returns null for an unknown ID, so the assignments below would
                 // throw rather than insert.
-                var user = contexto.Rastreamento.FirstOrDefault(x => x.RastreamentoID == entidade.RastreamentoID);
+                var rastreamento = contexto.Rastreamento.FirstOrDefault(x => x.RastreamentoID == entidade.RastreamentoID);
 
-                user.Email = entidade.Email;
-                user.Acao = entidade.Acao;
-                user.Guid = entidade.Guid;
-                user.TipoID = entidade.TipoID;
-                user.AcaoID = entidade.AcaoID;
-                user.Score = entidade.Score;
-                user.Pulou = entidade.Pulou;
-                user.PopupContatoID = entidade.PopupContatoID;
+                rastreamento.Email = entidade.Email;
+                rastreamento.Acao = entidade.Acao;
+                rastreamento.Guid = entidade.Guid;
+                rastreamento.TipoID = entidade.TipoID;
+                rastreamento.AcaoID = entidade.AcaoID;
+                rastreamento.Score = entidade.Score;
+                rastreamento.Pulou = entidade.Pulou;
+                rastreamento.PopupContatoID = entidade.PopupContatoID;
             }
             else
             {

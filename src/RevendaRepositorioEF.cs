@@ -22,14 +22,14 @@ namespace RepositorioEF
         {
             if (entidade.RevendaID > 0)
             {
-                var user = contexto.Revenda.First(x => x.RevendaID == entidade.RevendaID);
+                var revenda = contexto.Revenda.First(x => x.RevendaID == entidade.RevendaID);
 
-                user.Nome = entidade.Nome;
-                user.Email = entidade.Email;
-                user.Telefone = entidade.Telefone;
-                user.CNPJ = entidade.CNPJ;
-                user.Mensagem = entidade.Mensagem;
-                user.Deletado = entidade.Deletado;
+                revenda.Nome = entidade.Nome;
+                revenda.Email = entidade.Email;
+                revenda.Telefone = entidade.Telefone;
+                revenda.CNPJ = entidade.CNPJ;
+                revenda.Mensagem = entidade.Mensagem;
+                revenda.Deletado = entidade.Deletado;
             }
             else
             {
@@ -46,8 +46,8 @@ namespace RepositorioEF
         /// </summary>
         public void Excluir(tb_Revenda entidade)
         {
-            var user = contexto.Revenda.First(x => x.RevendaID == entidade.RevendaID);
-            user.Deletado = true;
+            var revenda = contexto.Revenda.First(x => x.RevendaID == entidade.RevendaID);
+            revenda.Deletado = true;
             contexto.SaveChanges();
         }
 

@@ -22,14 +22,14 @@ namespace RepositorioEF
         {
             if (entidade.SacID > 0)
             {
-                var user = contexto.Sac.First(x => x.SacID == entidade.SacID);
+                var sac = contexto.Sac.First(x => x.SacID == entidade.SacID);
 
-                user.Nome = entidade.Nome;
-                user.Email = entidade.Email;
-                user.Telefone = entidade.Telefone;
-                user.Assunto = entidade.Assunto;
-                user.Mensagem = entidade.Mensagem;
-                user.Deletado = entidade.Deletado;
+                sac.Nome = entidade.Nome;
+                sac.Email = entidade.Email;
+                sac.Telefone = entidade.Telefone;
+                sac.Assunto = entidade.Assunto;
+                sac.Mensagem = entidade.Mensagem;
+                sac.Deletado = entidade.Deletado;
             }
             else
             {
@@ -46,8 +46,8 @@ namespace RepositorioEF
         /// </summary>
         public void Excluir(tb_Sac entidade)
         {
-            var user = contexto.Sac.First(x => x.SacID == entidade.SacID);
-            user.Deletado = true;
+            var sac = contexto.Sac.First(x => x.SacID == entidade.SacID);
+            sac.Deletado = true;
             contexto.SaveChanges();
         }
 
