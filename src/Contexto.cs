@@ -75,7 +75,7 @@ namespace RepositorioEF
         public string Password { get; set; }
 
         /// <summary>
-        /// Roles has no summary comment, unlike the other properties.
+        /// Gets or sets the roles.
         /// </summary>
         public string[] Roles { get; set; }
     }
