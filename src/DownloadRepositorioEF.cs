@@ -91,11 +91,7 @@ namespace RepositorioEF
 
         public string UrlPorId(string id)
         {
-            int idInt;
-            int.TryParse(id, out idInt);
-
-            using (var cont = new Contexto())
-                return cont.Downloads.FirstOrDefault(x => x.DownloadID == idInt)?.Diretorio;
+            return ListarPorId(id)?.Diretorio;
         }
 
         public string GetImageId(string id, int width = 0, int height = 0, bool aplicalargura = false, bool retornaWebp = false)
